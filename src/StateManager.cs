@@ -1,0 +1,162 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class StateManager
+{
+    public static List<State> states = new List<State>();
+    private static int index = -1;
+
+    public static void Info()
+    {
+    }
+
+    public static void Undo()
+    {
+        if (!hasUndo()) return;
+
+        State state = states[index];
+
+        if (state.stateType == State.StateType.Create)
+        {
+            DeactivateObjects(state);
+        }
+        else if (state.stateType == State.StateType.Delete)
+        {
+            ActivateObjects(state);
+        }
+        else if (state.stateType == State.StateType.Move)
+        {
+            if (!state.hasMoves)
+            {
+                foreach (GameObject gameObject in state.gameObjects)
+                {
+                    DominoScript domino = gameObject.GetComponent<DominoScript>();
+                    state.dominoStates.Add(domino.GetState());
+                }
+                state.hasMoves = true;
+            }
+            MoveObjects(state, true);
+        }
+        index--;
+    }
+
+    public static void Redo()
+    {
+        if (!hasRedo()) return;
+
+        index++;
+        State state = states[index];
+
+        if (state.stateType == State.StateType.Create)
+        {
+            ActivateObjects(state);
+        }
+        else if (state.stateType == State.StateType.Delete)
+        {
+            DeactivateObjects(state);
+        }
+        else if (state.stateType == State.StateType.Move)
+        {
+            MoveObjects(state, false);
+        }
+    }
+
+    public static void AddState(State.StateType stateType, List<GameObject> gameObjects)
+    {
+        if (index < states.Count - 1)
+        {
+            DeleteRange(index + 1, states.Count - 1);
+
+            states.RemoveRange(index + 1, states.Count - (index + 1));
+        }
+
+        index = states.Count - 1;
+
+        List<DominoState> dominoStates = new List<DominoState>();
+
+        foreach (GameObject gameObject in gameObjects)
+        {
+            DominoScript domino = gameObject.GetComponent<DominoScript>();
+            dominoStates.Add(domino.GetState());
+        }
+
+        State state = new State(stateType, dominoStates, gameObjects);
+
+        states.Add(state);
+
+        index = states.Count - 1;
+
+        UIManager.instance.UndoRefresh();
+    }
+
+    private static void ActivateObjects(State state)
+    {
+        foreach (GameObject gameObject in state.gameObjects)
+        {
+            gameObject.SetActive(true);
+        }
+    }
+
+    private static void DeactivateObjects(State state)
+    {
+        foreach (GameObject gameObject in state.gameObjects)
+        {
+            gameObject.SetActive(false);
+        }
+    }
+
+    private static void MoveObjects(State state, bool isBack)
+    {
+        int ind = isBack ? 0 : state.dominoStates.Count / 2;
+
+        for (int ij = 0; ij < state.gameObjects.Count; ij++)
+        {
+            GameObject gameObject = state.gameObjects[ij];
+            DominoScript domino = gameObject.GetComponent<DominoScript>();
+
+            DominoState dominoState = state.dominoStates[ind + ij];
+
+            gameObject.transform.position = dominoState.position;
+            gameObject.transform.eulerAngles = dominoState.eulerAngles;
+
+            domino.SaveState();
+        }
+    }
+
+    private static void DeleteObjects(int ind)
+    {
+        foreach (GameObject gameObject in states[ind].gameObjects)
+        {
+            Object.Destroy(gameObject);
+        }
+    }
+
+    private static void DeleteRange(int start, int end)
+    {
+        for (int ij = start; ij <= end; ij++)
+        {
+            DeleteObjects(ij);
+        }
+    }
+
+    public static bool hasUndo()
+    {
+        return index >= 0;
+    }
+
+    public static bool hasRedo()
+    {
+        return index < states.Count - 1 && states.Count > 0;
+    }
+
+    public static void Clear()
+    {
+        if (index == -1) return;
+        states.Clear();
+        index = -1;
+
+        DeleteRange(0, states.Count - 1);
+
+        UIManager.instance.UndoRefresh();
+    }
+}

@@ -1,0 +1,28 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Networking;
+using TMPro;
+
+public class Tracker : MonoBehaviour {
+    public static Tracker instance;
+
+    void Awake() {
+        instance = this;
+    }
+
+    // Start is called before the first frame update
+    void Start() {
+    }
+
+    public void Track(string tag) {
+		string platform = "Windows";
+		StartCoroutine(Track("dominoes_sandbox", PlayerManager.uid, platform, tag));
+    }
+
+	IEnumerator Track(string tag1, string tag2, string tag3, string tag4) {
+		UnityWebRequest www = UnityWebRequest.Get($"https://track.studio.example/rekcart/{tag1}/{tag2}/{tag3}/{tag4}");
+		yield return www.SendWebRequest();
+	}
+
+}
