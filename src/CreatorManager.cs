@@ -6,7 +6,7 @@ using UnityEngine.InputSystem;
 /// Subclasses spawn kinematic preview dominoes while placing. End releases them to physics and
 /// records the whole list as one undo state.
 /// </summary>
-public class BaseCreator
+public class BaseCreator : Object
 {
     protected List<GameObject> dominoes;
     protected LineRenderer lineRenderer;

@@ -6,7 +6,6 @@ using TMPro;
 using UnityEngine.UI;
 
 using UnityEngine.Networking;
-using SimpleJSON;
 
 public class FileDialog : Dialog
 {

@@ -16,7 +16,7 @@ public class StateManager
 
         State state = states[index];
 
-        if (state.stateType == State.StateType.Create)
+        if (state.stateType == State.StateType.Add)
         {
             DeactivateObjects(state);
         }
@@ -47,7 +47,7 @@ public class StateManager
         index++;
         State state = states[index];
 
-        if (state.stateType == State.StateType.Create)
+        if (state.stateType == State.StateType.Add)
         {
             ActivateObjects(state);
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using System.Xml.Serialization;
 using UnityEngine.Networking;
@@ -7,6 +8,7 @@ public class Utility
 {
     public static string telriviaPath = "https://www.studio.example";
     public static string dominoesPath = "https://dominoes.studio.example";
+    public static string trackerPath = "https://track.studio.example";
 
     /// <summary>
     /// 7 characters from 36 give 36^7 ≈ 78.4 billion ids. No collision check is made here.
@@ -134,6 +136,120 @@ public class Utility
             l.Add(t);
         }
         return l;
+    }
+}
+
+/// <summary>
+/// Creations on disk under persistentDataPath: creations.xml lists their infos, and each cid
+/// folder holds info.xml, creation.xml and thumbnail.png.
+/// </summary>
+public class XMLUtility
+{
+    public static T Deserialize<T>(string filename)
+    {
+        XmlSerializer serializer = new XmlSerializer(typeof(T));
+        using (FileStream stream = new FileStream(filename, FileMode.Open))
+        {
+            return (T)serializer.Deserialize(stream);
+        }
+    }
+
+    static void Serialize<T>(T t, string filename)
+    {
+        XmlSerializer serializer = new XmlSerializer(typeof(T));
+        using (FileStream stream = new FileStream(filename, FileMode.Create))
+        {
+            serializer.Serialize(stream, t);
+        }
+    }
+
+    /// <summary>
+    /// Writes the active dominoes' saved states; a shared creation is uploaded as well.
+    /// </summary>
+    public static void SaveCreation()
+    {
+        XMLInfo info = CreationManager.info;
+        string folder = Path.Combine(Application.persistentDataPath, info.cid);
+        Directory.CreateDirectory(folder);
+
+        XMLCreation creation = new XMLCreation();
+        creation.info = info;
+        creation.dominoes = new List<DominoState>();
+        foreach (Transform d in GameObject.Find("Dominoes").transform)
+        {
+            if (d.gameObject.activeSelf) creation.dominoes.Add(d.GetComponent<DominoScript>().GetState());
+        }
+        info.dominoCount = creation.dominoes.Count;
+
+        Serialize(info, Path.Combine(folder, "info.xml"));
+        Serialize(creation, Path.Combine(folder, "creation.xml"));
+        File.WriteAllBytes(Path.Combine(folder, "thumbnail.png"), ScreenCapture.CaptureScreenshotAsTexture().EncodeToPNG());
+
+        if (info.isShared)
+        {
+            Object.FindAnyObjectByType<XMLOnline>().UploadCreation(info.cid);
+        }
+    }
+
+    public static void SaveCreations()
+    {
+        string filename = Path.Combine(Application.persistentDataPath, "creations.xml");
+        XMLCreations xmlCreations = File.Exists(filename) ? Deserialize<XMLCreations>(filename) : new XMLCreations();
+        if (xmlCreations.creations == null) xmlCreations.creations = new List<XMLInfo>();
+
+        xmlCreations.creations.Add(CreationManager.info);
+        Serialize(xmlCreations, filename);
+    }
+
+    public static void LoadCreation(string cid)
+    {
+        Load(Deserialize<XMLCreation>(Path.Combine(Application.persistentDataPath, cid, "creation.xml")), false);
+    }
+
+    public static void GetOnlineCreation(string cid)
+    {
+        Object.FindAnyObjectByType<XMLOnline>().LoadCreationXML(cid);
+    }
+
+    public static void LoadOnlineCreation(string xml)
+    {
+        XmlSerializer serializer = new XmlSerializer(typeof(XMLCreation));
+        using (StringReader reader = new StringReader(xml))
+        {
+            Load((XMLCreation)serializer.Deserialize(reader), true);
+        }
+    }
+
+    static void Load(XMLCreation creation, bool isOnline)
+    {
+        DominoManager.instance.DeleteAllDominoes();
+        DominoManager.instance.SwitchPlaces(creation.info.place);
+
+        Transform parent = GameObject.Find("Dominoes").transform;
+        foreach (DominoState state in creation.dominoes)
+        {
+            GameObject go = Object.Instantiate(Resources.Load<GameObject>(DominoManager.GetPrefabName()), state.position, Quaternion.Euler(state.eulerAngles));
+            go.transform.parent = parent;
+            DominoScript domino = go.GetComponent<DominoScript>();
+            domino.Init();
+            domino.SetColor(state.color);
+            domino.SaveState();
+        }
+
+        CreationManager.LoadInfo(creation.info);
+        CreationManager.isOnline = isOnline;
+        DominoManager.instance.RefreshInfo(isOnline);
+    }
+
+    public static void DeleteCreation(string cid)
+    {
+        string filename = Path.Combine(Application.persistentDataPath, "creations.xml");
+        XMLCreations xmlCreations = Deserialize<XMLCreations>(filename);
+        xmlCreations.creations.RemoveAll(x => x.cid == cid);
+        Serialize(xmlCreations, filename);
+
+        string folder = Path.Combine(Application.persistentDataPath, cid);
+        if (Directory.Exists(folder)) Directory.Delete(folder, true);
     }
 }
 
