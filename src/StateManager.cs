@@ -133,9 +133,10 @@ public class StateManager
 
     private static void DeleteRange(int start, int end)
     {
+        // Only a dropped Add state's objects are out of the scene; the others stand again.
         for (int ij = start; ij <= end; ij++)
         {
-            DeleteObjects(ij);
+            if (states[ij].stateType == State.StateType.Add) DeleteObjects(ij);
         }
     }
 
