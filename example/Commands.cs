@@ -43,7 +43,7 @@ public static class Commands
             case "untouch": Touch.Lift(Int(a[1])); Frames(1); break;
             case "overui": EventSystem.current.overUI = a[1] == "on"; break;
             case "ui": Press(a[1], a.Length > 2 ? string.Join(" ", a.Skip(2)) : null); Frames(1); break;
-            case "click": EventSystem.current.Click(Active(a[1]).ElementAt(a.Length > 2 ? Int(a[2]) : 0)); Frames(1); break;
+            case "click": Click(a); Frames(1); break;
             case "type": Field<TMP_InputField>(a[1]).text = a.Length > 2 ? string.Join(" ", a.Skip(2)) : ""; Frames(1); break;
             case "slide": Field<Slider>(a[1]).value = F(a[2]); Frames(1); break;
             case "toggle": Field<Toggle>(a[1]).isOn = a[2] == "on"; Frames(1); break;
@@ -103,13 +103,29 @@ public static class Commands
     }
 
     /// <summary>
+    /// The name may hold spaces ("Color 3"); a last number that is not part of it is the index.
+    /// </summary>
+    static void Click(string[] a)
+    {
+        string name = string.Join(" ", a.Skip(1));
+        int index = 0;
+        if (!Active(name).Any())
+        {
+            name = string.Join(" ", a.Skip(1).SkipLast(1));
+            index = Int(a[^1]);
+        }
+        EventSystem.current.Click(Active(name).ElementAt(index));
+    }
+
+    /// <summary>
     /// Calls Component.Method on an active object, as the button wired to it does. The argument
     /// goes to the method; for a method without parameters it picks the I-th such component.
     /// </summary>
     static void Press(string target, string arg)
     {
         string[] parts = target.Split('.');
-        List<Component> components = Components(parts[0]).ToList();
+        // The buttons that show a dialog stand on the toolbar, the others on their own panel.
+        List<Component> components = Components(parts[0], parts[1] == "Show").ToList();
         if (components.Count == 0) throw new ArgumentException("no active " + parts[0]);
         MethodInfo method = components[0].GetType().GetMethods().First(m => m.Name == parts[1]);
         ParameterInfo[] parameters = method.GetParameters();
@@ -135,9 +151,9 @@ public static class Commands
         return parts.Length > 2 && parts[2] != "" ? (T)((Array)value).GetValue(Int(parts[2])) : (T)value;
     }
 
-    static IEnumerable<Component> Components(string typeName)
+    static IEnumerable<Component> Components(string typeName, bool inactive = false)
     {
-        return Engine.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Component>()).Where(c => c.GetType().Name == typeName);
+        return Engine.objects.Where(go => inactive || go.activeInHierarchy).SelectMany(go => go.GetComponents<Component>()).Where(c => c.GetType().Name == typeName);
     }
 
     static IEnumerable<GameObject> Active(string name)

@@ -151,9 +151,15 @@ public class DominoManager : MonoBehaviour
                 float angle = Utility.Angle(center, point) - startAngle;
                 for (int i = 0; i < dragDominoes.Count; i++)
                 {
-                    float r = new Vector2(offsets[i].x, offsets[i].z).magnitude;
-                    float theta = (thetaOffsets[i] + angle) * Mathf.Deg2Rad;
-                    dragDominoes[i].transform.position = center + new Vector3(Mathf.Cos(theta) * r, offsets[i].y, Mathf.Sin(theta) * r);
+                    // A domino at the centre has no angle (NaN) and stays where it is.
+                    Vector3 offset = offsets[i];
+                    if (!float.IsNaN(thetaOffsets[i]))
+                    {
+                        float r = new Vector2(offset.x, offset.z).magnitude;
+                        float theta = (thetaOffsets[i] + angle) * Mathf.Deg2Rad;
+                        offset = new Vector3(Mathf.Cos(theta) * r, offset.y, Mathf.Sin(theta) * r);
+                    }
+                    dragDominoes[i].transform.position = center + offset;
                     // Unity's yaw turns clockwise seen from above, the angle counter-clockwise.
                     dragDominoes[i].transform.eulerAngles = dragDominoes[i].GetComponent<DominoScript>().GetState().eulerAngles + new Vector3(0, -angle, 0);
                 }

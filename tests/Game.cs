@@ -20,10 +20,11 @@ public abstract class Game : IDisposable
 
     protected virtual bool closeSplash => true;
     protected virtual string scene => "game";
+    protected virtual int dominoCount => 500;
 
     protected Game()
     {
-        server = DominoServer.Create(new[] { "--urls", "http://127.0.0.1:0", "--dominoCount", "300" });
+        server = DominoServer.Create(new[] { "--urls", "http://127.0.0.1:0", "--dominoCount", dominoCount.ToString() });
         server.StartAsync().Wait();
         Utility.dominoesPath = Utility.telriviaPath = Utility.trackerPath = server.Urls.First();
         Application.persistentDataPath = data;

@@ -11,10 +11,10 @@ public static class DominoServer
 
     static readonly JsonSerializerOptions JsonOut = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
-    sealed record Upload(string Cid, string Uid, string Name, string Place, byte[] Info, byte[] Creation, byte[] Thumbnail);
+    public sealed record Upload(string Cid, string Uid, string Name, string Place, byte[] Info, byte[] Creation, byte[] Thumbnail);
 
     /// <summary>The data of one running server; every access holds its lock.</summary>
-    sealed class Store
+    public sealed class Store
     {
         public readonly object Lock = new();
         public readonly Dictionary<string, string> Players = new();   // uid -> system
@@ -32,8 +32,9 @@ public static class DominoServer
         builder.Logging.SetMinimumLevel(LogLevel.Warning);
         int dominoCount = builder.Configuration.GetValue("dominoCount", 500);
 
-        var app = builder.Build();
         var store = new Store();
+        builder.Services.AddSingleton(store);
+        var app = builder.Build();
 
         // Game server: the whole request is JSON in the form field "json".
         app.MapPost("/", async (HttpRequest req) =>
