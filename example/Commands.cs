@@ -127,7 +127,7 @@ public static class Commands
         // The buttons that show a dialog stand on the toolbar, the others on their own panel.
         List<Component> components = Components(parts[0], parts[1] == "Show").ToList();
         if (components.Count == 0) throw new ArgumentException("no active " + parts[0]);
-        MethodInfo method = components[0].GetType().GetMethods().First(m => m.Name == parts[1]);
+        MethodInfo method = components[0].GetType().GetMethods().Where(m => m.Name == parts[1]).OrderBy(m => m.GetParameters().Length == (arg == null ? 0 : 1) ? 0 : 1).First();
         ParameterInfo[] parameters = method.GetParameters();
         if (parameters.Length == 0)
         {
