@@ -182,7 +182,7 @@ public static class Commands
             return s.ToString();
         }
         Vector3 cam = Camera.main.transform.position;
-        s.AppendLine($"tool {ToolsManager.toolType}  type {DominoManager.dominoType}  colour {ColorManager.instance.selectedColor}  undo {(StateManager.hasUndo() ? "yes" : "no")}  redo {(StateManager.hasRedo() ? "yes" : "no")}  place {DominoManager.place}  camera {cam}");
+        s.AppendLine($"tool {ToolsManager.toolType}  type {DominoManager.dominoType}  colour {ColorManager.instance.selectedColor}  undo {(StateManager.hasUndo() ? "yes" : "no")}  redo {(StateManager.hasRedo() ? "yes" : "no")}  place {DominoManager.place}  camera {cam}  {ToolsPanel.instance.toolsAnimator.currentState}");
         s.AppendLine("open: " + string.Join(", ", Engine.objects.Where(go => go.activeInHierarchy && (go.name.EndsWith("Dialog") || go.name.EndsWith("Panel") || go.name.StartsWith("input_"))).Select(go => go.name)));
         foreach (TextMeshProUGUI t in Components("TextMeshProUGUI").Cast<TextMeshProUGUI>().Where(t => !string.IsNullOrEmpty(t.text)))
         {
