@@ -45,7 +45,7 @@ public class CreationTests : Game
         Run("ui NewDialog.Show\nui NewDialog.New\nui PlacesDialog.Show\nui PlacesDialog.Place 0\nui FileDialog.Show");
         Assert.Contains($"creation {cid} Arc", Run("show"));
 
-        Run("click UICreation");
+        Run("click Color 2\nclick UICreation");
         Assert.Equal(before, string.Join("\n", Dominoes().Select(d => d.transform.position + " " + d.transform.eulerAngles)));
         Assert.All(Dominoes(), d => Assert.Equal(4, d.GetComponent<DominoScript>().GetColor()));
         Assert.Equal(2, DominoManager.place);
