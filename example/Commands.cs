@@ -192,11 +192,7 @@ public static class Commands
         {
             s.AppendLine($"  creation {c.cid} {c.textName.text}{(c.isOnline ? " (online)" : "")}");
         }
-        List<GameObject> dominoes = new List<GameObject>();
-        foreach (Transform d in GameObject.Find("Dominoes").transform)
-        {
-            if (d.gameObject.activeSelf) dominoes.Add(d.gameObject);
-        }
+        List<GameObject> dominoes = DominoManager.GetDominoes();
         s.AppendLine($"dominoes {dominoes.Count}");
         foreach (GameObject d in dominoes)
         {

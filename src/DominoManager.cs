@@ -83,7 +83,7 @@ public class DominoManager : MonoBehaviour
 
         if (creator != null && InputManager.instance.LeftMouseUp())
         {
-            if (!PlayerManager.instance.IsPremium() && CountDominoes() > maxDominoes)
+            if (!PlayerManager.instance.IsPremium() && GetDominoes().Count > maxDominoes)
             {
                 creator.Clean();
                 UpgradeDialog.instance.Show(1);
@@ -206,14 +206,17 @@ public class DominoManager : MonoBehaviour
         StateManager.AddState(State.StateType.Add, copies);
     }
 
-    int CountDominoes()
+    /// <summary>
+    /// The dominoes on the floor: deleted and undone ones are kept inactive under "Dominoes".
+    /// </summary>
+    public static List<GameObject> GetDominoes()
     {
-        int count = 0;
+        List<GameObject> dominoes = new List<GameObject>();
         foreach (Transform d in GameObject.Find("Dominoes").transform)
         {
-            if (d.gameObject.activeSelf) count++;
+            if (d.gameObject.activeSelf) dominoes.Add(d.gameObject);
         }
-        return count;
+        return dominoes;
     }
 
     public static Vector3 CastRay(Vector2 screen)

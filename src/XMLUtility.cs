@@ -175,9 +175,9 @@ public class XMLUtility
         XMLCreation creation = new XMLCreation();
         creation.info = info;
         creation.dominoes = new List<DominoState>();
-        foreach (Transform d in GameObject.Find("Dominoes").transform)
+        foreach (GameObject d in DominoManager.GetDominoes())
         {
-            if (d.gameObject.activeSelf) creation.dominoes.Add(d.GetComponent<DominoScript>().GetState());
+            creation.dominoes.Add(d.GetComponent<DominoScript>().GetState());
         }
         info.dominoCount = creation.dominoes.Count;
 

@@ -59,15 +59,7 @@ public abstract class Game : IDisposable
         return string.Concat(commands.Split('\n').Select(Commands.Run));
     }
 
-    protected static List<GameObject> Dominoes()
-    {
-        List<GameObject> list = new List<GameObject>();
-        foreach (Transform d in GameObject.Find("Dominoes").transform)
-        {
-            if (d.gameObject.activeSelf) list.Add(d.gameObject);
-        }
-        return list;
-    }
+    protected static List<GameObject> Dominoes() => DominoManager.GetDominoes();
 
     protected static bool IsOpen(string name) => GameObject.Find(name) != null;
 
