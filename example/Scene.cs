@@ -55,11 +55,7 @@ public static class Scene
         dominoManager.places = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            GameObject floor = new GameObject("Place " + i);
-            floor.layer = LayerMask.NameToLayer("Floor");
-            BoxCollider box = floor.AddComponent<BoxCollider>();
-            box.center = new Vector3(0f, -0.05f, 0f);
-            box.size = new Vector3(2f * sizes[i] + 0.1f, 0.1f, 2f * sizes[i] + 0.1f);
+            GameObject floor = Floor("Place " + i, 2f * sizes[i] + 0.1f);
             floor.SetActive(i == 0);
             dominoManager.places[i] = floor;
         }
@@ -199,10 +195,7 @@ public static class Scene
     static void BuildTest()
     {
         MainCamera();
-        GameObject floor = new GameObject("Floor");
-        floor.layer = LayerMask.NameToLayer("Floor");
-        floor.AddComponent<BoxCollider>().size = new Vector3(10f, 0.1f, 10f);
-        floor.GetComponent<BoxCollider>().center = new Vector3(0f, -0.05f, 0f);
+        Floor("Floor", 10f);
 
         new GameObject("Cube").AddComponent<CubeScript>();
         GameObject domino = new GameObject("Domino");
@@ -232,6 +225,19 @@ public static class Scene
         go.transform.position = new Vector3(0f, 1f, -2f);
         go.transform.eulerAngles = new Vector3(30f, 0f, 0f);
         return go.AddComponent<Camera>();
+    }
+
+    /// <summary>
+    /// A square floor of that width whose top is at y = 0.
+    /// </summary>
+    static GameObject Floor(string name, float width)
+    {
+        GameObject floor = new GameObject(name);
+        floor.layer = LayerMask.NameToLayer("Floor");
+        BoxCollider box = floor.AddComponent<BoxCollider>();
+        box.center = new Vector3(0f, -0.05f, 0f);
+        box.size = new Vector3(width, 0.1f, width);
+        return floor;
     }
 
     static GameObject DominoPrefab(string name, Vector3 size)
