@@ -33,8 +33,11 @@ public static class Commands
             case "drag": Drag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); break;
             case "look": Look(new Vector2(F(a[1]), F(a[2]))); break;
             case "key":
-                Keyboard.current[a[1]].isPressed = true;
-                Frames(a.Length > 2 ? Int(a[2]) : 1);
+                // "down" holds the key across the next commands, "up" lets it go.
+                string hold = a.Length > 2 ? a[2] : "1";
+                Keyboard.current[a[1]].isPressed = hold != "up";
+                Frames(hold == "down" || hold == "up" ? 1 : Int(hold));
+                if (hold == "down" || hold == "up") break;
                 Keyboard.current[a[1]].isPressed = false;
                 Frames(1);
                 break;

@@ -3,7 +3,8 @@ using System.IO;
 using UnityEngine;
 
 // The start: builds the scene, points the game at the server stand-in, then reads the player's
-// input as typed commands, one a line, until the input ends or the game quits.
+// input as typed commands, one a line, until the input ends or the game quits. The end of the input
+// quits the game, as closing its window does.
 string server = "http://127.0.0.1:5080";
 string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DominoesSandbox");
 string scene = "game";
@@ -34,3 +35,4 @@ while (!Engine.quit && (line = Console.ReadLine()) != null)
         Console.Error.WriteLine($"{line}: {e.Message}");
     }
 }
+Application.Quit();

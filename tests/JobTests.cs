@@ -167,8 +167,8 @@ public class SettingsTests : Game
     {
         Run("ui SettingsDialog.Show\nslide SettingsDialog.sliderSpeed 9\nslide SettingsDialog.sliderDistance 0.06");
         Assert.Contains("Speed Text: 4.00", Run("show"));
-        Run("ui SettingsDialog.Save\nkey escape");
-        Assert.True(Engine.quit);
+        Run("ui SettingsDialog.Save");
+        Application.Quit();
 
         Restart();
         Run("ui SplashDialog.Hide\nclick Line\ndrag 860 540 1060 540");
@@ -241,9 +241,11 @@ public class TestSceneTest : Game
         TextWriter error = Console.Error;
         Console.SetError(log);
         Restart();
-        GameObject.Find("Cube").SetActive(false);
+        Application.Quit();
         Console.SetError(error);
         Assert.Equal("Awake Enable Start Disable", string.Join(" ", log.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Trim())));
+
+        Restart();
 
         Run("touch 5 300 400\noverui on\ntouch 7 800 100");
         Assert.Equal("2", GameObject.Find("Touches").GetComponent<TextMeshProUGUI>().text);

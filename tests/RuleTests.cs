@@ -139,17 +139,13 @@ public class SelectionRuleTests : Game
         Run("frames 30\ndrag 960 540 960 540\ndrag 1060 540 1060 540\nclick Select\npointer 960 540\npress\npointer 963 543\nrelease");
         Assert.Equal(new[] { Dominoes()[0] }, SelectionManager.instance.selectedDominoes);
 
-        Keyboard("leftShift", true);
-        Run("pointer 1060 540\npress\nrelease");
-        Keyboard("leftShift", false);
+        Run("key leftShift down\npointer 1060 540\npress\nrelease\nkey leftShift up");
         Assert.Equal(2, SelectionManager.instance.selectedDominoes.Count);
 
         Run("pointer 1000 700\npress\nrelease");
         Assert.Empty(SelectionManager.instance.selectedDominoes);
         Assert.False(IsOpen("Context Panel"));
     }
-
-    static void Keyboard(string key, bool pressed) => UnityEngine.InputSystem.Keyboard.current[key].isPressed = pressed;
 
     [Fact]
     public void PressingMoveOrRotateAgainClearsTheSelectionButDuplicateKeepsIt()

@@ -22,7 +22,7 @@ namespace UnityEngine
         internal static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>();
-        static bool loading;
+        static bool loading, framing;
         static double time;
 
         /// <summary>Set by Application.Quit.</summary>
@@ -45,6 +45,7 @@ namespace UnityEngine
             coroutines.Clear();
             pendingDestroy.Clear();
             loading = false;
+            framing = false;
             quit = false;
             time = 0;
             Time.time = 0;
@@ -69,6 +70,7 @@ namespace UnityEngine
         /// <summary>One frame: time, input, Start, Update, coroutines, OnGUI, then the frame's destructions.</summary>
         public static void Frame()
         {
+            framing = true;
             Time.frameCount++;
             time += 1.0 / 60.0;
             Time.time = (float)time;
@@ -92,6 +94,24 @@ namespace UnityEngine
                 if (c is MonoBehaviour && c.m_On && !c.destroyed) Send(c, "OnGUI");
 
             DestroyPending();
+            framing = false;
+            if (quit) End();
+        }
+
+        /// <summary>Quits at the end of the frame that asks it, or at once between frames.</summary>
+        internal static void Quit()
+        {
+            if (quit) return;
+            quit = true;
+            if (!framing) End();
+        }
+
+        /// <summary>The game ends as Unity ends it: every object of the scene is disabled and destroyed (OnDisable, OnDestroy), then PlayerPrefs are written.</summary>
+        static void End()
+        {
+            pendingDestroy.AddRange(scene);
+            DestroyPending();
+            PlayerPrefs.Save();
         }
 
         internal static void AddToScene(GameObject g)
@@ -337,12 +357,8 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = -1;
 
-        /// <summary>Sets Engine.quit and writes PlayerPrefs, as Unity does on quitting.</summary>
-        public static void Quit()
-        {
-            Engine.quit = true;
-            PlayerPrefs.Save();
-        }
+        /// <summary>Sets Engine.quit, then tears the scene down and writes PlayerPrefs, as Unity does on quitting.</summary>
+        public static void Quit() => Engine.Quit();
 
         public static void OpenURL(string url) => Console.WriteLine($"OpenURL: {url}");
     }
