@@ -94,8 +94,8 @@ public class BridgeCreator : BaseCreator
             }
 
             Debug.Log(string.Format("Count: {0}", bridgeCount));
-            // Under 9 means n ≤ 3. Added dominoes stay at the origin, and skipping the updateCount
-            // reset makes the next call try again.
+            // Under 9 means n ≤ 3, too short for a bridge: End removes them. Skipping the
+            // updateCount reset makes the next call try again.
             if (bridgeCount < 9)
             {
                 return;
@@ -140,6 +140,11 @@ public class BridgeCreator : BaseCreator
 
     public override void End()
     {
+        if (dominoes.Count < 9)
+        {
+            Clean();
+            return;
+        }
         lineRenderer.SetPositions(new Vector3[2] { Vector3.zero, Vector3.zero });
         int i = 0;
         foreach (var d in dominoes)

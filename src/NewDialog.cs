@@ -18,6 +18,7 @@ public class NewDialog : Dialog
         CreationManager.info = null;
         CreationManager.isOnline = false;
         DominoManager.instance.DeleteAllDominoes();
+        DominoManager.instance.RefreshInfo(false);
         Hide();
     }
 }

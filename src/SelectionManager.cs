@@ -89,7 +89,7 @@ public class SelectionManager : MonoBehaviour
             if (Vector2.Distance (mousePos, newMousePos) < 5f)
             {
                 GameObject dom = DominoManager.CastRayDomino(newMousePos);
-                if (dom != null)
+                if (dom != null && !selectedDominoes.Contains(dom))
                 {
                     selectedDominoes.Add (dom);
                 }

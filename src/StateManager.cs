@@ -152,7 +152,6 @@ public class StateManager
 
     public static void Clear()
     {
-        if (index == -1) return;
         states.Clear();
         index = -1;
 

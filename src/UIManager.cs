@@ -51,6 +51,7 @@ public class UIManager : MonoBehaviour
     public void Undo()
     {
         DominoManager.instance.Click();
+        ToolsPanel.instance.ShowContextPanel(false);
         StateManager.Undo();
         UndoRefresh();
     }
@@ -58,6 +59,7 @@ public class UIManager : MonoBehaviour
     public void Redo()
     {
         DominoManager.instance.Click();
+        ToolsPanel.instance.ShowContextPanel(false);
         StateManager.Redo();
         UndoRefresh();
     }

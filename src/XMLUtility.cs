@@ -180,6 +180,7 @@ public class XMLUtility
             creation.dominoes.Add(d.GetComponent<DominoScript>().GetState());
         }
         info.dominoCount = creation.dominoes.Count;
+        info.place = DominoManager.place;
 
         Serialize(info, Path.Combine(folder, "info.xml"));
         Serialize(creation, Path.Combine(folder, "creation.xml"));

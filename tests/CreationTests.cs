@@ -58,6 +58,25 @@ public class CreationTests : Game
     }
 
     [Fact]
+    public void NewShowsANewCreationsName()
+    {
+        BuyFullVersion();
+        SaveNew("Alpha", "off");
+        Run("ui NewDialog.Show\nui NewDialog.New");
+        Assert.Equal("New creation", UIManager.instance.infoText.text);
+    }
+
+    [Fact]
+    public void OverwritingACreationInAnotherPlaceSavesThatPlace()
+    {
+        BuyFullVersion();
+        SaveNew("Tower", "off");
+        Run("ui PlacesDialog.Show\nui PlacesDialog.Place 2\nui SaveDialog.Show\nui SaveDialog.Save");
+        Assert.Equal(2, XMLUtility.Deserialize<XMLInfo>(Path.Combine(data, CreationManager.info.cid, "info.xml")).place);
+        Assert.Equal(2, XMLUtility.Deserialize<XMLCreation>(Path.Combine(data, CreationManager.info.cid, "creation.xml")).info.place);
+    }
+
+    [Fact]
     public void ASharedCreationUploadsAndLoadsBackAsAnOnlineOneThatCannotBeSaved()
     {
         BuyFullVersion();

@@ -73,6 +73,14 @@ public class CreatorRuleTests : Game
         Assert.Equal(2 * n - 3, Dominoes().Count(d => Mathf.Abs(d.transform.eulerAngles.x - 90f) < 0.1f));
     }
 
+    [Fact]
+    public void ADragTooShortForABridgeLaysAndRecordsNothing()
+    {
+        Run("click Bridge\ndrag 960 820 980 820");
+        Assert.Empty(Dominoes());
+        Assert.False(StateManager.hasUndo());
+    }
+
     [Theory]
     [InlineData("Rectangle", 3)]
     [InlineData("Stack", 3)]
@@ -129,6 +137,20 @@ public class HistoryRuleTests : Game
         Run("ui UIManager.Undo\nui UIManager.Undo\nclick Line\ndrag 860 440 1060 440");
         Assert.Equal(Dominoes().Count, GameObject.Find("Dominoes").transform.childCount);
     }
+
+    [Fact]
+    public void TrashAfterUndoingEverythingDropsTheRedoToo()
+    {
+        Run("click Line\ndrag 860 540 1060 540\nui UIManager.Undo\nui TrashDialog.Show\nui TrashDialog.Delete");
+        Assert.False(StateManager.hasRedo());
+    }
+
+    [Fact]
+    public void UndoLeavesNothingHiddenSelected()
+    {
+        Run("click Line\ndrag 860 540 1060 540\nclick Select\ndrag 100 1000 1800 100\nui UIManager.Undo\nkey delete\nui UIManager.Redo");
+        Assert.Equal(9, Dominoes().Count);
+    }
 }
 
 public class SelectionRuleTests : Game
@@ -145,6 +167,13 @@ public class SelectionRuleTests : Game
         Run("pointer 1000 700\npress\nrelease");
         Assert.Empty(SelectionManager.instance.selectedDominoes);
         Assert.False(IsOpen("Context Panel"));
+    }
+
+    [Fact]
+    public void ShiftClickingASelectedDominoKeepsItOnce()
+    {
+        Run("frames 30\ndrag 960 540 960 540\nclick Select\npointer 960 540\npress\nrelease\nkey leftShift down\npress\nrelease\nkey leftShift up");
+        Assert.Single(SelectionManager.instance.selectedDominoes);
     }
 
     [Fact]
