@@ -127,6 +127,12 @@ public class DominoManager : MonoBehaviour
         {
             if (ToolsPanel.contextType == ToolsPanel.ContextType.Duplicate)
             {
+                // A trial player's copies count against the domino limit, as a drawing tool's do.
+                if (!PlayerManager.instance.IsPremium() && GetDominoes().Count + selected.Count > maxDominoes)
+                {
+                    UpgradeDialog.instance.Show(1);
+                    return;
+                }
                 DuplicateDominoes(selected);
             }
             else if (!isStateSaved)

@@ -221,8 +221,17 @@ public class XMLUtility
         }
     }
 
+    /// <summary>
+    /// Places 1 and 2 are the full version's: a trial player gets the upgrade dialog instead, as
+    /// PlacesDialog does.
+    /// </summary>
     static void Load(XMLCreation creation, bool isOnline)
     {
+        if (creation.info.place != 0 && !PlayerManager.instance.IsPremium())
+        {
+            UpgradeDialog.instance.Show(2);
+            return;
+        }
         DominoManager.instance.DeleteAllDominoes();
         DominoManager.instance.SwitchPlaces(creation.info.place);
 

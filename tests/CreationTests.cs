@@ -181,6 +181,38 @@ public class LicenceTests : Game
     }
 
     [Fact]
+    public void ATrialPlayersDuplicatePastTheLimitMakesNoCopies()
+    {
+        Run("click Line\ndrag 860 540 1060 540\nclick Select\ndrag 100 1000 1800 100\nui ToolsPanel.Duplicate\ndrag 960 540 1060 540\ndrag 960 440 1060 440");
+        Assert.Equal(18, Dominoes().Count);
+        Assert.Equal("You have run out of dominoes.", UpgradeDialog.instance.textReason.text);
+
+        BuyFullVersion();
+        Run("ui UpgradeDialog.Hide\ndrag 960 440 1060 440");
+        Assert.Equal(27, Dominoes().Count);
+    }
+
+    [Fact]
+    public void ATrialPlayerCannotOpenACreationOfAFullVersionPlace()
+    {
+        BuyFullVersion();
+        Run("ui PlacesDialog.Show\nui PlacesDialog.Place 2\nclick Line\ndrag 860 540 1060 540\nui SaveDialog.Show\ntype SaveNewDialog.inputName Far\ntoggle SaveNewDialog.inputShared on\nui SaveNewDialog.Save");
+        PlayerPrefs.SetInt("premium", 0);
+        PlayerPrefs.Save();
+        Restart();
+        Run("ui SplashDialog.Hide");
+        foreach (string list in new[] { "", "\nui FileDialog.SelectCreations 1" })
+        {
+            Run("ui FileDialog.Show" + list + "\nclick UICreation");
+            Assert.True(IsOpen("Upgrade Dialog"));
+            Assert.Equal("This place is not available.", UpgradeDialog.instance.textReason.text);
+            Assert.Equal(0, DominoManager.place);
+            Assert.Empty(Dominoes());
+            Run("ui UpgradeDialog.Hide");
+        }
+    }
+
+    [Fact]
     public void TheCameraStaysInsideEachPlacesBounds()
     {
         BuyFullVersion();

@@ -50,8 +50,8 @@ public abstract class Game : IDisposable
         Scene.Build(scene);
         Commands.Frames(1);
         Commands.Settle();
-        StateManager.states.Clear();
-        StateManager.Clear();
+        // The history is static; the test scene has no UIManager and no history.
+        if (scene == "game") StateManager.Clear();
     }
 
     protected string Run(string commands)
