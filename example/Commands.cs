@@ -36,8 +36,12 @@ public static class Commands
                 // "down" holds the key across the next commands, "up" lets it go.
                 string hold = a.Length > 2 ? a[2] : "1";
                 Keyboard.current[a[1]].isPressed = hold != "up";
-                Frames(hold == "down" || hold == "up" ? 1 : Int(hold));
-                if (hold == "down" || hold == "up") break;
+                if (hold == "down" || hold == "up")
+                {
+                    Frames(1);
+                    break;
+                }
+                Frames(Int(hold));
                 Keyboard.current[a[1]].isPressed = false;
                 Frames(1);
                 break;
