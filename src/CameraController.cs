@@ -24,7 +24,8 @@ public class CameraController : MonoBehaviour {
 
 		public void SetFromTransform(Transform t)
 		{
-			pitch = t.eulerAngles.x;
+			// Euler x reads 0 to 360, so an upward tilt becomes negative before the ±90 bounds.
+			pitch = t.eulerAngles.x > 180f ? t.eulerAngles.x - 360f : t.eulerAngles.x;
 			yaw = t.eulerAngles.y;
 			roll = t.eulerAngles.z;
 			x = t.position.x;

@@ -3,7 +3,7 @@ using UnityEngine;
 public abstract class Dialog : MonoBehaviour
 {
     public static int openCount = 0;
-    public static bool isOpen = false;
+    public bool isOpen = false;
 
     public static bool IsAnyDialogOpen => openCount > 0;
 

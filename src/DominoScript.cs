@@ -16,12 +16,13 @@ public class DominoScript : MonoBehaviour
         rb = GetComponent<Rigidbody>();
         if (state == null)
             state = new DominoState();
-        // Captures the spawn pose once Start runs. The null checks also let SaveState run earlier.
-        SaveState();
         if (color == -1)
         {
             SetColor();
         }
+        // Captures the spawn pose and colour once Start runs. The null checks also let SaveState
+        // run earlier.
+        SaveState();
     }
 
     public void Init(){

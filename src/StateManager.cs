@@ -152,10 +152,10 @@ public class StateManager
 
     public static void Clear()
     {
+        DeleteRange(0, states.Count - 1);
+
         states.Clear();
         index = -1;
-
-        DeleteRange(0, states.Count - 1);
 
         UIManager.instance.UndoRefresh();
     }

@@ -21,7 +21,7 @@ public class Tracker : MonoBehaviour {
     }
 
 	IEnumerator Track(string tag1, string tag2, string tag3, string tag4) {
-		UnityWebRequest www = UnityWebRequest.Get($"{Utility.trackerPath}/rekcart/{tag1}/{tag2}/{tag3}/{tag4}");
+		using UnityWebRequest www = UnityWebRequest.Get($"{Utility.trackerPath}/rekcart/{tag1}/{tag2}/{tag3}/{tag4}");
 		yield return www.SendWebRequest();
 	}
 

@@ -19,7 +19,7 @@ public class XMLOnline : MonoBehaviour
 
     IEnumerator Load(string path)
     {
-        UnityWebRequest www = UnityWebRequest.Get(path);
+        using UnityWebRequest www = UnityWebRequest.Get(path);
         yield return www.SendWebRequest();
 
         if (www.result != UnityWebRequest.Result.Success)
@@ -62,7 +62,7 @@ public class XMLOnline : MonoBehaviour
 
 
         // Posts to dominoesPath + "/creations". The result is only logged.
-        UnityWebRequest www = UnityWebRequest.Post(Utility.dominoesPath + "/creations", form);
+        using UnityWebRequest www = UnityWebRequest.Post(Utility.dominoesPath + "/creations", form);
 
         yield return www.SendWebRequest();
 

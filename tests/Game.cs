@@ -39,7 +39,6 @@ public abstract class Game : IDisposable
     protected void Restart()
     {
         Dialog.openCount = 0;
-        Dialog.isOpen = false;
         CameraController.active = true;
         CreationManager.info = null;
         CreationManager.isOnline = false;

@@ -183,7 +183,10 @@ public class SettingsTests : Game
     [Fact]
     public void HelpExplainsEachIconAndTenPressesOnSixteenShowTheFrameRate()
     {
-        Run("ui HelpDialog.Show\nui HelpDialog.SelectHelp 8");
+        // Help opens over Settings, and closing Settings leaves it open with the camera still.
+        Run("ui SettingsDialog.Show\nui HelpDialog.Show\nui SettingsDialog.Save\nui HelpDialog.SelectHelp 8");
+        Assert.True(IsOpen("Help Dialog"));
+        Assert.False(CameraController.active);
         Assert.Equal("Undo. Undo the last action.", HelpDialog.instance.textDescription.text);
 
         Run(string.Join("\n", Enumerable.Repeat("ui HelpDialog.SelectHelp 16", 9)) + "\nui HelpDialog.SelectHelp 3\nui HelpDialog.SelectHelp 16");
