@@ -133,7 +133,8 @@ public class StateManager
 
     private static void DeleteRange(int start, int end)
     {
-        // Only a dropped Add state's objects are out of the scene; the others stand again.
+        // Only Add states' objects are destroyed: in a dropped redo branch they are the ones out
+        // of the scene, and the others stand again.
         for (int ij = start; ij <= end; ij++)
         {
             if (states[ij].stateType == State.StateType.Add) DeleteObjects(ij);
