@@ -15,7 +15,7 @@ public class PlacesDialog : Dialog
     }
 
     public void Place(int n) {
-        Hide();
+        
         if (n == 0) { 
             DominoManager.instance.SwitchPlaces(0);
         }
@@ -25,5 +25,6 @@ public class PlacesDialog : Dialog
         else {
             UpgradeDialog.instance.Show(2);
         }
+        Hide();
     }
 }

@@ -33,7 +33,6 @@ public class UICreation : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData pd)
     {
-        FileDialog.instance.Hide();
         if (isOnline)
         {
             XMLUtility.GetOnlineCreation(cid);
@@ -42,6 +41,7 @@ public class UICreation : MonoBehaviour, IPointerClickHandler
         {
             XMLUtility.LoadCreation(cid);
         }
+        FileDialog.instance.Hide();
     }
 
     public void Vote()
