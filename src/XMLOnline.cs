@@ -45,8 +45,8 @@ public class XMLOnline : MonoBehaviour
     {
         print("Uploading creation: " + cid);
 
-        byte[] creationBytes = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, cid, "info.xml"));
-        byte[] dominoBytes = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, cid, "creation.xml"));
+        byte[] infoBytes = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, cid, "info.xml"));
+        byte[] creationBytes = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, cid, "creation.xml"));
         byte[] thumbnailBytes = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, cid, "thumbnail.png"));
 
         List<IMultipartFormSection> form = new List<IMultipartFormSection>();
@@ -56,8 +56,8 @@ public class XMLOnline : MonoBehaviour
         form.Add(new MultipartFormDataSection("name", CreationManager.info.name));
         form.Add(new MultipartFormDataSection("place", DominoManager.place.ToString()));
 
-        form.Add(new MultipartFormFileSection("info", creationBytes, "info.xml", "text/xml"));
-        form.Add(new MultipartFormFileSection("creation", dominoBytes, "creation.xml", "text/xml"));
+        form.Add(new MultipartFormFileSection("info", infoBytes, "info.xml", "text/xml"));
+        form.Add(new MultipartFormFileSection("creation", creationBytes, "creation.xml", "text/xml"));
         form.Add(new MultipartFormFileSection("thumbnail", thumbnailBytes, "thumbnail.png", "image/png"));
 
 
