@@ -101,10 +101,10 @@ public class BridgeCreator : BaseCreator
                 return;
             }
             Vector3 forward = (endPosition - startPosition).normalized * DominoManager.dominoY;
-            Vector3 angle1 = endPosition - startPosition;
-            angle1.y = 0;
+            Vector3 direction = endPosition - startPosition;
+            direction.y = 0;
             // Yaw in degrees from the horizontal drag. Atan2(x, z) gives 0 when facing +z.
-            float angle = Mathf.Atan2(angle1.x, angle1.z) * 180 / Mathf.PI;
+            float angle = Mathf.Atan2(direction.x, direction.z) * 180 / Mathf.PI;
 
             int x = 0;
             for (int level = 0; level < height; level++) {
@@ -241,20 +241,19 @@ public class CircleCreator : BaseCreator
                 }
             }
 
-            // The value is in degrees per step and is converted with Deg2Rad below.
-            float angleInRadians = (360f / dominoes.Count);
+            float deltaAngle = (360f / dominoes.Count);
             for (int i = 0; i < dominoes.Count; i++)
             {
                 // The ring is centred on the current pointer, with radius equal to the distance to
                 // the start. Domino 0 sits on the +x side, not necessarily at the start.
-                float x = Mathf.Cos(Mathf.Deg2Rad * angleInRadians * i) * dist + endPosition.x;
-                float z = Mathf.Sin(Mathf.Deg2Rad * angleInRadians * i) * dist + endPosition.z;
+                float x = Mathf.Cos(Mathf.Deg2Rad * deltaAngle * i) * dist + endPosition.x;
+                float z = Mathf.Sin(Mathf.Deg2Rad * deltaAngle * i) * dist + endPosition.z;
 
                 // Height comes from GetDominoY, not from the hit point.
                 dominoes[i].transform.position = new Vector3(x, DominoManager.GetDominoY(), z);
                 // Negating the angle turns each domino's forward onto the ring tangent, so they
                 // topple around the circle.
-                dominoes[i].transform.eulerAngles = new Vector3(0, -angleInRadians * i, 0);
+                dominoes[i].transform.eulerAngles = new Vector3(0, -deltaAngle * i, 0);
             }
 
 
