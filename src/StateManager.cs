@@ -107,14 +107,14 @@ public class StateManager
 
     private static void MoveObjects(State state, bool isBack)
     {
-        int ind = isBack ? 0 : state.dominoStates.Count / 2;
+        int start = isBack ? 0 : state.dominoStates.Count / 2;
 
-        for (int ij = 0; ij < state.gameObjects.Count; ij++)
+        for (int i = 0; i < state.gameObjects.Count; i++)
         {
-            GameObject gameObject = state.gameObjects[ij];
+            GameObject gameObject = state.gameObjects[i];
             DominoScript domino = gameObject.GetComponent<DominoScript>();
 
-            DominoState dominoState = state.dominoStates[ind + ij];
+            DominoState dominoState = state.dominoStates[start + i];
 
             gameObject.transform.position = dominoState.position;
             gameObject.transform.eulerAngles = dominoState.eulerAngles;
@@ -135,9 +135,9 @@ public class StateManager
     {
         // Only Add states' objects are destroyed: in a dropped redo branch they are the ones out
         // of the scene, and the others stand again.
-        for (int ij = start; ij <= end; ij++)
+        for (int i = start; i <= end; i++)
         {
-            if (states[ij].stateType == State.StateType.Add) DeleteObjects(ij);
+            if (states[i].stateType == State.StateType.Add) DeleteObjects(i);
         }
     }
 

@@ -20,8 +20,8 @@ public class Tracker : MonoBehaviour {
 		StartCoroutine(Track("dominoes_sandbox", PlayerManager.uid, platform, tag));
     }
 
-	IEnumerator Track(string tag1, string tag2, string tag3, string tag4) {
-		using UnityWebRequest www = UnityWebRequest.Get($"{Utility.trackerPath}/rekcart/{tag1}/{tag2}/{tag3}/{tag4}");
+	IEnumerator Track(string app, string uid, string platform, string tag) {
+		using UnityWebRequest www = UnityWebRequest.Get($"{Utility.trackerPath}/rekcart/{app}/{uid}/{platform}/{tag}");
 		yield return www.SendWebRequest();
 	}
 
