@@ -57,7 +57,7 @@ public class BridgeCreator : BaseCreator
     public override void Begin()
     {
         Start();
-        startPosition = DominoManager.CastRay(Pointer.current.position.ReadValue()) + new Vector3(0, 0, 0);
+        startPosition = DominoManager.CastRay(Pointer.current.position.ReadValue());
         AddDomino(startPosition);
     }
 
@@ -67,7 +67,7 @@ public class BridgeCreator : BaseCreator
         // raycasts and instantiation.
         if (updateCount >= 3)
         {
-            Vector3 endPosition = DominoManager.CastRay(Pointer.current.position.ReadValue()) + new Vector3(0, 0, 0);
+            Vector3 endPosition = DominoManager.CastRay(Pointer.current.position.ReadValue());
             Debug.Log(string.Format("Point: {0}", endPosition));
             lineRenderer.SetPositions(new Vector3[2] { startPosition, endPosition });
             // The bridge spaces dominoes by dominoY, not by the dominoDistance setting.
@@ -125,8 +125,7 @@ public class BridgeCreator : BaseCreator
                     if (k > max / 2)
                     {
                         int a = k % (max / 2);
-                        Vector3 offset = forward + new Vector3(0, 0, 0);
-                        dominoes[x].transform.position = startPosition + offset * a + forward / 2 * (level + 1) + new Vector3(0, m2, 0);
+                        dominoes[x].transform.position = startPosition + forward * a + forward / 2 * (level + 1) + new Vector3(0, m2, 0);
                         dominoes[x].transform.rotation = Quaternion.Euler(90, angle, 0);
                     }
                     x++;

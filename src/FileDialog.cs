@@ -124,7 +124,7 @@ public class FileDialog : Dialog
         WWWForm form = new WWWForm();
         form.AddField("json", "{\"action\" : \"getCreations\"}");
 
-        using (UnityWebRequest www = UnityWebRequest.Post($"{Utility.dominoesPath}", form)) {
+        using (UnityWebRequest www = UnityWebRequest.Post(Utility.dominoesPath, form)) {
             yield return www.SendWebRequest();
 
             if (www.result != UnityWebRequest.Result.Success) {

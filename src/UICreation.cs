@@ -121,7 +121,7 @@ public class UICreation : MonoBehaviour, IPointerClickHandler
         // read.
         form.AddField("json", "{\"action\" : \"castVote\", \"uid\" : \"" + PlayerManager.uid + "\", \"cid\" : \"" + cid + "\"}");
 
-        using (UnityWebRequest www = UnityWebRequest.Post(Utility.dominoesPath + "", form))
+        using (UnityWebRequest www = UnityWebRequest.Post(Utility.dominoesPath, form))
         {
             yield return www.SendWebRequest();
 
